@@ -9,7 +9,6 @@ using UniRx;
 
 using MelvoRio.CantWaitToLearn.App;
 using MelvoRio.CantWaitToLearn.Grades;
-using MelvoRio.CantWaitToLearn.Localization;
 using MelvoRio.CantWaitToLearn.Network;
 using MelvoRio.CantWaitToLearn.Programme.Model;
 using MelvoRio.CantWaitToLearn.RemoteContent;

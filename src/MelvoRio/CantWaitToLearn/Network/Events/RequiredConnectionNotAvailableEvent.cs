@@ -1,0 +1,6 @@
+namespace MelvoRio.CantWaitToLearn.Network.Events
+{
+	public class RequiredConnectionNotAvailableEvent
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UniRx;
+
+namespace MelvoRio.CantWaitToLearn.Network
+{
+	public interface IOnlineStatusChecker
+	{
+		IReactiveProperty<bool> IsInternetReachable { get; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace MelvoRio.CantWaitToLearn.RemoteContent
+{
+	public class PackageArchiveManifest
+	{
+		public string Name { get; set; }
+
+		public long SizeBytes { get; set; }
+
+		public bool IsStreamable { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelvoRio.CantWaitToLearn.User.Providers
+{
+	public class UserProgress
+	{
+		public int PlayerGrade { get; set; }
+	}
+}
