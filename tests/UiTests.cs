@@ -258,7 +258,7 @@ public class UiTests : SceneTest
     [Fact]
     public void FrameThrottlerSlowsRenderingWhileIdle()
     {
-        var throttler = new FrameThrottler(Add<Canvas>().gameObject.AddComponent<Selectable>());
+        var throttler = new FrameThrottler(Add<Image>());
         Root.SetActive(true);
         throttler.Initialize();
         void Frames(int count)
@@ -277,11 +277,14 @@ public class UiTests : SceneTest
         Frames(1);
         Input.touchCount = 0;
         Assert.Equal(0, OnDemandRendering.renderFrameInterval);
+        Frames(4);
         throttler.Enabled = false;
+        Assert.Equal(0, OnDemandRendering.renderFrameInterval);
         Frames(5);
         Assert.Equal(0, OnDemandRendering.renderFrameInterval);
         throttler.Enabled = true;
         Frames(4);
+        Assert.Equal(20, OnDemandRendering.renderFrameInterval);
         SceneManager.LoadScene("next");
         Assert.Equal(0, OnDemandRendering.renderFrameInterval);
     }

@@ -127,8 +127,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
         public static void SetInt(string key, int value) => ints[key] = value;
-
-        public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out var value) ? value : defaultValue;
     }
 }
 

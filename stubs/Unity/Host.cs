@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime = 1f / 60)
         {
-            if (!IsMainThread)
+            if (!IsMainThread || SynchronizationContext.Current != context)
             {
                 Install();
             }
