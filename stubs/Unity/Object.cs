@@ -85,8 +85,8 @@ namespace UnityEngine
                 return;
             }
             var gameObject = obj as GameObject ?? ((Component)obj).gameObject;
-            gameObject.transform.SetParent(null);
             gameObject.DestroyTree();
+            gameObject.transform.SetParent(null);
         }
 
         internal static IEnumerable<T> FindObjectsOfType<T>(bool includeInactive)
@@ -158,7 +158,7 @@ namespace UnityEngine
         /// <summary>Runs Awake, once, on the components that are now active in the hierarchy.</summary>
         internal void Awaken()
         {
-            if (!activeInHierarchy)
+            if (destroyed || !activeInHierarchy)
             {
                 return;
             }
