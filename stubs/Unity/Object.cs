@@ -40,7 +40,7 @@ namespace UnityEngine
             {
                 for (var type = pair.Key.GetType(); type != typeof(Component); type = type.BaseType)
                 {
-                    foreach (var field in type.GetFields(Members).Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized))
+                    foreach (var field in type.GetFields(Members).Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly))
                     {
                         var value = field.GetValue(pair.Key);
                         field.SetValue(pair.Value, value is Object o && map.TryGetValue(o, out var mapped) ? mapped : value);
