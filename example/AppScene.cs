@@ -96,12 +96,12 @@ public class AppScene
     /// <summary>Sets a serialized field, as the editor does.</summary>
     public static void Set(object target, string field, object value)
     {
-        var type = target.GetType();
-        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+        FieldInfo info = null;
+        for (var type = target.GetType(); info == null; type = type.BaseType)
         {
-            type = type.BaseType;
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
-        type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        info.SetValue(target, value);
     }
 }
 

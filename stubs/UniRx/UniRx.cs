@@ -99,7 +99,6 @@ namespace UniRx
         /// <summary>Setting a present key is a replace; a new key changes the count.</summary>
         public TValue this[TKey key]
         {
-            get => items[key];
             set
             {
                 var present = items.ContainsKey(key);
