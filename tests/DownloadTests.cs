@@ -5,6 +5,7 @@ using System.Linq;
 using MelvoRio.CantWaitToLearn;
 using MelvoRio.CantWaitToLearn.Authentication;
 using MelvoRio.CantWaitToLearn.DownloadMode;
+using MelvoRio.CantWaitToLearn.Network;
 using MelvoRio.CantWaitToLearn.Network.Events;
 using MelvoRio.CantWaitToLearn.Programme.Model;
 using MelvoRio.CantWaitToLearn.RemoteContent;
@@ -76,7 +77,7 @@ public class DownloadTests : SceneTest, IDisposable
         var downloader = new GameContentDownloader(_container);
         _server.Dispose();
 
-        Run(downloader.DownloadAsync());
+        Assert.Throws<RequiredConnectionNotAvailableException>(() => Run(downloader.DownloadAsync()));
         Assert.Single(events);
     }
 
@@ -92,6 +93,16 @@ public class DownloadTests : SceneTest, IDisposable
         Assert.True(Extracted(_reading, "grade-1"));
         Assert.False(Extracted(_reading, "grade-2"));
         Assert.Contains(messages, message => message.EndsWith("\n\n100%"));
+    }
+
+    [Fact]
+    public void MissingGameContentDownloaderFailsWhenTheServerIsLost()
+    {
+        RefreshContentStatus();
+        _scene.LoaderLabel.Changed = _ => _server.Dispose();
+
+        Assert.False(Run(new MissingGameContentDownloader(_container, _scene.Dialog).DownloadMissingGrades(User)));
+        Assert.False(Extracted(_reading, "grade-1"));
     }
 
     [Fact]

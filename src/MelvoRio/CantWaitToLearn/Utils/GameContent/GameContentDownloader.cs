@@ -76,6 +76,7 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 				for (int i = 0; i < _programmeStatuses.Count; ++i)
 				{
 					var programmeStatus = _programmeStatuses[i];
+					var step = i;
 
 					// Programmes are applied one at a time. The callback gets the zero-based
 					// programme index and the total count.
@@ -84,7 +85,7 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 						{
 							// Invoke in Main Thread
 							await UniTask.SwitchToMainThread();
-							onProgressChanged?.Invoke(progress, i, _programmeStatuses.Count);
+							onProgressChanged?.Invoke(progress, step, _programmeStatuses.Count);
 						},
 						cancellationToken
 					);
@@ -95,10 +96,11 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 			}
 			catch (RequiredConnectionNotAvailableException)
 			{
-				// A lost connection is reported and not rethrown. Any other exception, including
+				// A lost connection is reported and rethrown. Any other exception, including
 				// cancellation, raises a blocking error and is rethrown.
 				completionResult = DownloadContentResult.ResultState.Failed;
 				eventDispatcher.DispatchEvent(new RequiredConnectionNotAvailableEvent());
+				throw;
 			}
 			catch (Exception)
 			{
@@ -110,8 +112,7 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 				appScreenService.SetScreenNeverSleep(false);
 			}
 
-			// Only reached when no exception escaped, so the result is either DownloadFinished or
-			// Failed.
+			// Only reached when no exception escaped, so the result is DownloadFinished.
 			completionSource?.TrySetResult(new DownloadContentResult(completionResult, downloadedProgrammes));
 		}
 

@@ -14,6 +14,8 @@ using MelvoRio.CantWaitToLearn.Programme.Model;
 using MelvoRio.CantWaitToLearn.RemoteContent;
 using MelvoRio.CantWaitToLearn.User.Providers;
 
+using UnityEngine;
+
 using Zenject;
 
 namespace MelvoRio.CantWaitToLearn.Utils.GameContent
@@ -61,44 +63,44 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 			
 			var contentToDownload = new Dictionary<Programme.Model.Programme, HashSet<int>>();
 
-			foreach (var programme in programmeLibrary.Programmes)
-			{
-				// Если грейдов/игр на сервере нету, то закачивать их не нужно
-				var userProgress = await remoteRepository.GetUserProgress(userGuid, programme);
-				if (userProgress == null)
-					continue;
-				var playerGrade = userProgress.PlayerGrade;
-				
-				var gradeId = Grade.IdFromNumber(playerGrade);
-
-				// Если грейды отмечены как скаченные, то стоит проигнорировать
-				if (!remoteContentService.GradeNeedsDownload(programme, gradeId))
-					continue;
-
-				// Добавляем грейды для закачивания
-				if (!contentToDownload.ContainsKey(programme))
-				{
-					contentToDownload.Add(programme, new HashSet<int>());
-				}
-
-				// Only the current grade was checked above. Lower grades are checked again in
-				// SetContentToDownload. Example: grade 3 queues {1, 2, 3}.
-				if (playerGrade > 1)
-				{
-					for (int i = 1; i <= playerGrade; i++)
-					{
-						contentToDownload[programme].Add(i);
-					}
-				}
-				else
-				{
-					contentToDownload[programme].Add(playerGrade);
-				}
-				
-			}
-
 			try
 			{
+				foreach (var programme in programmeLibrary.Programmes)
+				{
+					// Если грейдов/игр на сервере нету, то закачивать их не нужно
+					var userProgress = await remoteRepository.GetUserProgress(userGuid, programme);
+					if (userProgress == null)
+						continue;
+					var playerGrade = userProgress.PlayerGrade;
+				
+					var gradeId = Grade.IdFromNumber(playerGrade);
+
+					// Если грейды отмечены как скаченные, то стоит проигнорировать
+					if (!remoteContentService.GradeNeedsDownload(programme, gradeId))
+						continue;
+
+					// Добавляем грейды для закачивания
+					if (!contentToDownload.ContainsKey(programme))
+					{
+						contentToDownload.Add(programme, new HashSet<int>());
+					}
+
+					// Only the current grade was checked above. Lower grades are checked again in
+					// SetContentToDownload. Example: grade 3 queues {1, 2, 3}.
+					if (playerGrade > 1)
+					{
+						for (int i = 1; i <= playerGrade; i++)
+						{
+							contentToDownload[programme].Add(i);
+						}
+					}
+					else
+					{
+						contentToDownload[programme].Add(playerGrade);
+					}
+				
+				}
+
 				// Called even when nothing is queued, which resets every chunk to None.
 				_contentDownloader.SetContentToDownload(contentToDownload);
 
@@ -128,8 +130,9 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 				await tcs.Task;
 				return false;
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				Debug.LogError(e);
 				return false;
 			}
 			finally
