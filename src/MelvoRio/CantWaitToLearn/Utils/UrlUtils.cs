@@ -19,8 +19,8 @@ namespace MelvoRio.CantWaitToLearn.Utils
             return paths.ElementAt(0);
          var path = paths.ElementAt(0)?.TrimEnd('/', '\\');
          // Slashes are trimmed only at each join. Example: ("a/", "/b", "c") gives "a/b/c".
-         string xsPath = UrlCombine(paths.Skip(1))?.TrimStart('/', '\\');
-         return $"{path}/{xsPath}";
+         string restPath = UrlCombine(paths.Skip(1))?.TrimStart('/', '\\');
+         return $"{path}/{restPath}";
       } 
    }
 }
