@@ -147,10 +147,10 @@ namespace MelvoRio.CantWaitToLearn.Utils.GameContent
 		
 		private void OnContentDownloadProgressChanged(IRemoteContentService.IContentProgress progress, int step, int count)
 		{
-			var progressPercent = (progress.DownloadProgress01 + progress.ExtractionProgress01) / 2;
+			var programmeProgress01 = (progress.DownloadProgress01 + progress.ExtractionProgress01) / 2;
 			// Each programme is an equal share, with download and extraction averaged. Example:
 			// step 1 of 4, download 1.0, extraction 0.5 gives (1 + 0.75) / 4, shown as 43%.
-			var totalProgress = (int) (((step + progressPercent) / count) * 100);
+			var totalProgress = (int) (((step + programmeProgress01) / count) * 100);
 			
 			globalLoaderView.Message = $"Зачекайте, гра завантажується...\n\n{totalProgress}%";
 		}
